@@ -240,6 +240,7 @@ namespace Box.Tests
         [Fact]
         public void ClosingDocumentSemaphoreReleasesOnce()
         {
+            Assert.False(Globals.ThisAddIn.ClosingDocumentSemaphore.WaitOne(0));
             CommonFunctions.ReleaseClosingDocumentSemaphore();
             CommonFunctions.ReleaseClosingDocumentSemaphore();
             Assert.True(Globals.ThisAddIn.ClosingDocumentSemaphore.WaitOne(0));
