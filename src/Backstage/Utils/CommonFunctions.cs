@@ -169,8 +169,9 @@ namespace Box.Backstage.Utils
             var path = CommonFunctions.FullDocumentName();
             // An unsaved document's FullName is just its name, for example "Document1", so
             // Path.GetDirectoryName returns an empty string. A path such as "C:\a\b.docx" gives
-            // "C:\a", which counts as saved.
-            return String.IsNullOrEmpty(Path.GetDirectoryName(path));
+            // "C:\a", which counts as saved. With no document open the path is empty, which
+            // Path.GetDirectoryName would reject, so that counts as never saved too.
+            return String.IsNullOrEmpty(path) || String.IsNullOrEmpty(Path.GetDirectoryName(path));
         }
 
         /// <summary>
@@ -486,11 +487,12 @@ namespace Box.Backstage.Utils
             // Opened read-only under HKLM, so this reads machine-wide policy. Only the presence of
             // the value matters, not what it contains. A missing key or a missing value means
             // false.
-            var reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office", false);
-
-            if (null != reg && null != reg.GetValue("EmailFooterDisabled"))
+            using (var reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office", false))
             {
-                return true;
+                if (null != reg && null != reg.GetValue("EmailFooterDisabled"))
+                {
+                    return true;
+                }
             }
 
             return false;
@@ -502,13 +504,14 @@ namespace Box.Backstage.Utils
         /// <returns>returns whether the user has selected that Outlook shouldn't prompt as they attach</returns>
         public static bool OutlookPromptDisabled()
         {
-            var reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office", false);
-
-            // Presence-only check, the same as DoNotAddFooter: any value under this name, even 0,
-            // disables the prompt.
-            if (null != reg && null != reg.GetValue("OutlookPromptDisabled"))
+            using (var reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Box\\Box for Office", false))
             {
-                return true;
+                // Presence-only check, the same as DoNotAddFooter: any value under this name, even 0,
+                // disables the prompt.
+                if (null != reg && null != reg.GetValue("OutlookPromptDisabled"))
+                {
+                    return true;
+                }
             }
 
             return false;
