@@ -9,7 +9,7 @@ using System.Drawing;
 using Microsoft.Office.Interop.Word;
 using System.Security.Cryptography;
 using System.Threading;
-using Q = System.Globalization;
+using System.Globalization;
 using Rsrc = Box.Word.AddIn.Localization.Resources;
 using Box.Word.AddIn;
 
@@ -547,7 +547,7 @@ namespace Box.Backstage.Utils
         {
             // Throws if Word reports a language ID that CultureInfo does not recognise. Every
             // GetString call goes through here.
-            Thread.CurrentThread.CurrentUICulture = new Q.CultureInfo(
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(
                         Globals.ThisAddIn.Application.LanguageSettings[Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI]);
         }
 
