@@ -19,15 +19,13 @@ namespace Box.Backstage
         public OfficeClientInfo(string clientId, string clientSecret)
             : base(clientId, clientSecret)
         {
-            var app = Globals.ThisAddIn.Application.Version;
-                string application;
-                application = "Word";
+            var version = Globals.ThisAddIn.Application.Version;
 
             // client MUST set the value of 'Proxy'  -OR-  set HttpProxy to null ...
             // the default setting is that no proxy is used (not even the system level proxy)
             Proxy = new Net.AutoProxy();
 
-            UserAgent = string.Format("Box for Office/{0} ({1} {2});Windows/{3};{4}", AssemblyVersion, application, app,
+            UserAgent = string.Format("Box for Office/{0} (Word {1});Windows/{2};{3}", AssemblyVersion, version,
                 Environment.OSVersion.Version, Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE", EnvironmentVariableTarget.Machine));
             Log.LogDebug("UserAgent: {0}", UserAgent);
         }

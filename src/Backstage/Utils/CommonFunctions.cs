@@ -79,12 +79,10 @@ namespace Box.Backstage.Utils
         /// <returns>full path or empty string</returns>
         private static string GetFullDocumentName()
         {
-            var fullName = string.Empty;
             // ActiveDocument throws a COM exception when no document is open. Callers depend on
             // that throw: IsADocumentOpen turns it into false, and FullDocumentName turns it into
             // an empty string.
-            fullName = Globals.ThisAddIn.Application.ActiveDocument.FullName;
-            return fullName;
+            return Globals.ThisAddIn.Application.ActiveDocument.FullName;
         }
 
         /// <summary>
@@ -136,7 +134,6 @@ namespace Box.Backstage.Utils
         public static void Merge(string fullPath)
         {
             Microsoft.Office.Interop.Word.Document currentDocument = Globals.ThisAddIn.Application.ActiveDocument;
-            var sourceName = fullPath;
             // Merges into the current document. The remaining optional COM arguments are passed as
             // Missing.Value so Word applies its own defaults.
             object target = Microsoft.Office.Interop.Word.WdMergeTarget.wdMergeTargetCurrent;
@@ -144,7 +141,7 @@ namespace Box.Backstage.Utils
             object useFormattingFrom = Missing.Value;
             object addToRecentFiles = Missing.Value;
 
-            currentDocument.Merge(sourceName, ref target,
+            currentDocument.Merge(fullPath, ref target,
                 ref detectFormatAndUpdateStyles, ref useFormattingFrom, ref addToRecentFiles);
         }
 
@@ -387,8 +384,7 @@ namespace Box.Backstage.Utils
         /// <returns></returns>
         public static string AppVersion()
         {
-            var version = Globals.ThisAddIn.Application.Version;
-            return version;
+            return Globals.ThisAddIn.Application.Version;
         }
 
         /// <summary>
@@ -397,8 +393,7 @@ namespace Box.Backstage.Utils
         /// <returns></returns>
         public static string AppName()
         {
-            var appName = "Word";
-            return appName;
+            return "Word";
         }
 
         /// <summary>
@@ -424,10 +419,9 @@ namespace Box.Backstage.Utils
         /// <returns></returns>
         public static string GetDefaultExtension()
         {
-            var extension = string.Empty;
             // DefaultSaveFormat can be blank or whitespace. In that case the method falls back to
             // "docx", so callers always get a non-empty extension.
-            extension = Globals.ThisAddIn.Application.DefaultSaveFormat;
+            var extension = Globals.ThisAddIn.Application.DefaultSaveFormat;
             GlobalLibrary.Logging.LogDebug("extension={0}", extension);
 
             if (string.IsNullOrWhiteSpace(extension))
